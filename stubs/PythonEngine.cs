@@ -1,0 +1,147 @@
+// Stand-in for IronPython 1's hosting API, which no registry serves: only the members that this
+// program calls, each handed on to IronPython 3.4.2. One engine and one scope serve every call, so
+// names defined at the prompt are seen by completion and help.
+extern alias IronPython3;
+
+using System;
+using System.IO;
+using System.Text;
+using Microsoft.Scripting;
+using Microsoft.Scripting.Actions;
+using Microsoft.Scripting.Hosting;
+using Python3 = IronPython3::IronPython;
+
+namespace IronPython.Hosting
+{
+    public class PythonEngine
+    {
+        readonly ScriptEngine _engine = Python3.Hosting.Python.CreateEngine();
+        readonly ScriptScope _scope;
+
+        public PythonEngine()
+        {
+            _scope = _engine.CreateScope();
+            Sys = new SysModule(Python3.Hosting.Python.GetSysModule(_engine));
+        }
+
+        public SysModule Sys { get; private set; }
+
+        public void AddToPath(string dir)
+        {
+            var paths = _engine.GetSearchPaths();
+            paths.Add(dir);
+            _engine.SetSearchPaths(paths);
+        }
+
+        public void SetStandardOutput(Stream stream)
+        {
+            _engine.Runtime.IO.SetOutput(stream, Sys.DefaultEncoding);
+        }
+
+        /// <summary>
+        /// False only for an unfinished statement or block while allowIncompleteStatement is set.
+        /// </summary>
+        public bool ParseInteractiveInput(string text, bool allowIncompleteStatement)
+        {
+            ScriptCodeParseResult result = Source(text, SourceCodeKind.InteractiveCode).GetCodeProperties();
+            bool incomplete = result == ScriptCodeParseResult.IncompleteStatement
+                || result == ScriptCodeParseResult.IncompleteToken;
+            return !(incomplete && allowIncompleteStatement);
+        }
+
+        /// <summary>
+        /// Runs interactive code, so a bare expression prints its value.
+        /// </summary>
+        public void ExecuteToConsole(string text)
+        {
+            Source(text, SourceCodeKind.InteractiveCode).Execute(_scope);
+        }
+
+        public void Execute(string text)
+        {
+            Source(text, SourceCodeKind.Statements).Execute(_scope);
+        }
+
+        /// <summary>
+        /// Returns the value in the shapes that IronPython 1 gave its callers.
+        /// </summary>
+        public object Evaluate(string expression)
+        {
+            object value = Source(expression, SourceCodeKind.Expression).Execute(_scope);
+            if (value is Python3.Runtime.Types.BuiltinFunction)
+            {
+                return new IronPython.Runtime.Calls.BuiltinFunction();
+            }
+            if (value is Python3.Runtime.Types.PythonType)
+            {
+                return new IronPython.Runtime.Types.DynamicType((Type)(Python3.Runtime.Types.PythonType)value);
+            }
+            if (value is Python3.Runtime.PythonModule || value is NamespaceTracker)
+            {
+                return new IronPython.Runtime.PythonModule();
+            }
+            if (value is Python3.Runtime.PythonList)
+            {
+                return new PrintedList((Python3.Runtime.PythonList)value, _engine.Operations.Format(value));
+            }
+            return value;
+        }
+
+        ScriptSource Source(string text, SourceCodeKind kind)
+        {
+            return _engine.CreateScriptSourceFromString(text, kind);
+        }
+
+        /// <summary>
+        /// A list whose ToString() is the list as Python prints it.
+        /// </summary>
+        class PrintedList : Python3.Runtime.PythonList
+        {
+            readonly string _text;
+
+            internal PrintedList(Python3.Runtime.PythonList items, string text)
+            {
+                foreach (object item in items)
+                {
+                    append(item);
+                }
+                _text = text;
+            }
+
+            public override string ToString()
+            {
+                return _text;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The engine's sys module.
+    /// </summary>
+    public class SysModule
+    {
+        readonly ScriptScope _sys;
+
+        internal SysModule(ScriptScope sys)
+        {
+            _sys = sys;
+        }
+
+        public string executable
+        {
+            get { return _sys.GetVariable<string>("executable"); }
+            set { _sys.SetVariable("executable", value); }
+        }
+
+        public string prefix
+        {
+            get { return _sys.GetVariable<string>("prefix"); }
+            set { _sys.SetVariable("prefix", value); }
+        }
+
+        /// <summary>
+        /// The encoding that SetStandardOutput writes with.
+        /// </summary>
+        public Encoding DefaultEncoding { get; set; } = Encoding.Default;
+    }
+}
