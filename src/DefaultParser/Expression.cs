@@ -163,12 +163,15 @@ namespace Editor.DefaultParser
 
         /// <summary>
         /// The replacement is always stored as a plain Class segment, whatever kind of segment it
-        /// replaces.
+        /// replaces. Only the word is replaced: the spaces around it stay.
         /// </summary>
         internal void ReplaceLastToken(string replaceText)
         {
             if (_list.Count != 0)
             {
+                string last = _list[_list.Count - 1].Text;
+                int start = last.Length - last.TrimStart().Length;
+                replaceText = last.Substring(0, start) + replaceText + last.Substring(start + last.Trim().Length);
                 _list.RemoveAt(_list.Count - 1);
             }
             _list.Add(Class.Parse(replaceText));

@@ -17,11 +17,12 @@ namespace Editor.DefaultParser
         }
 
         /// <summary>
-        /// No popup for an empty expression, or while the caret is inside a string literal.
+        /// No popup for an empty expression (spaces alone count as empty), or while the caret is
+        /// inside a string literal.
         /// </summary>
         public bool IsShowIntelisence()
         {
-            if (_sentence.Expression.Length==0)
+            if (_sentence.Expression.Text.Trim().Length==0)
             {
                 return false;
             }
