@@ -49,6 +49,7 @@ namespace Editor
             {
                 if (editClass.CompareTo((string)listBox1.Items[i]) <= 0)
                 {
+                    i = SkipOtherCase(editClass, i);
                     listBox1.SelectedIndex = i;
                     if (!((string)listBox1.Items[i]).StartsWith(editClass))
                         break;
@@ -149,6 +150,7 @@ namespace Editor
             {
                 if (editClass.CompareTo((string)listBox1.Items[i]) <= 0)
                 {
+                    i = SkipOtherCase(editClass, i);
                     listBox1.SelectedIndex = i;
                     // Keeps up to 5 rows visible above the selection.
                     listBox1.TopIndex = 
@@ -162,6 +164,23 @@ namespace Editor
                     return;
                 }
             }
+        }
+
+        /// <summary>
+        /// The sorted list puts a name that starts with the typed text in another case (sys for Sy)
+        /// before the names that start with the text itself (System). Returns the first of those
+        /// that follows such names, or index when there is none.
+        /// </summary>
+        private int SkipOtherCase(string editClass, int index)
+        {
+            for (int i = index; i < listBox1.Items.Count && ((string)listBox1.Items[i]).StartsWith(editClass, StringComparison.OrdinalIgnoreCase); i++)
+            {
+                if (((string)listBox1.Items[i]).StartsWith(editClass))
+                {
+                    return i;
+                }
+            }
+            return index;
         }
 
         /// <summary>

@@ -63,11 +63,12 @@ namespace IronPython.Hosting
         }
 
         /// <summary>
-        /// Returns the value in the shapes that IronPython 1 gave its callers.
+        /// Returns the value in the shapes that IronPython 1 gave its callers. Leading spaces and
+        /// tabs are dropped, as Python's eval drops them.
         /// </summary>
         public object Evaluate(string expression)
         {
-            object value = Source(expression, SourceCodeKind.Expression).Execute(_scope);
+            object value = Source(expression.TrimStart(' ', '\t'), SourceCodeKind.Expression).Execute(_scope);
             if (value is Python3.Runtime.Types.BuiltinFunction)
             {
                 return new IronPython.Runtime.Calls.BuiltinFunction();
