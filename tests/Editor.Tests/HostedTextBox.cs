@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace Editor.Tests
@@ -28,8 +30,29 @@ namespace Editor.Tests
         }
 
         /// <summary>
+        /// The operator that the box drives the popups through.
+        /// </summary>
+        internal IntelisenceOperator Operator
+        {
+            get { return (IntelisenceOperator)typeof(PythonTextBox).GetField("_ope", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this); }
+        }
+
+        /// <summary>
+        /// The completion list and the help popups, which the box owns through the form.
+        /// </summary>
+        internal ListBox List
+        {
+            get { return _form.OwnedForms.OfType<Intelisence>().Single().Controls.OfType<ListBox>().Single(); }
+        }
+
+        internal Help[] Helps
+        {
+            get { return _form.OwnedForms.OfType<Help>().ToArray(); }
+        }
+
+        /// <summary>
         /// Types each character as a key: KeyDown, KeyPress, then the character goes into the
-        /// text unless it was handled. '\r' is the Enter key.
+        /// text unless it was handled or is a control key ('\r' is Enter, '\x1b' Esc).
         /// </summary>
         internal void Type(string keys)
         {
@@ -38,7 +61,7 @@ namespace Editor.Tests
                 OnKeyDown(new KeyEventArgs(key == '\r' ? Keys.Return : Keys.None));
                 KeyPressEventArgs e = new KeyPressEventArgs(key);
                 OnKeyPress(e);
-                if (!e.Handled && key != '\r')
+                if (!e.Handled && !char.IsControl(key))
                 {
                     SelectedText = key.ToString();
                 }
