@@ -211,9 +211,9 @@ namespace Editor
                     bool fFound = false;
                     if (!fFound)
                     {
-                        // GetMethod by name alone throws when the name is overloaded; the
-                        // exception is not caught here.
-                        MethodInfo method = dotNetType.GetMethod(tok, bindingFlags);
+                        // The first method of the name stands for its overloads, since GetMethod
+                        // by name alone throws when the name is overloaded.
+                        MethodInfo method = Array.Find(dotNetType.GetMethods(bindingFlags), m => m.Name == tok);
                         if (method != null)
                         {
                             // After a method or property the result is always an instance of its

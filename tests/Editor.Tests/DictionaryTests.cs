@@ -28,7 +28,7 @@ namespace Editor.Tests
             Assert.Contains("Concat", statics);
             Assert.DoesNotContain("Substring", statics);
 
-            Assert.Contains("GetMethods", _dictionary.GetChild(new[] { "s", "GetType()" }));
+            Assert.Contains("Substring", _dictionary.GetChild(new[] { "s", "ToUpper()" }));
             Assert.Contains("CompareTo", _dictionary.GetChild(new[] { "s", "Length" }));
         }
 
