@@ -4,6 +4,7 @@
 extern alias IronPython3;
 
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using Microsoft.Scripting;
@@ -24,11 +25,11 @@ namespace IronPython.Hosting
             Sys = new SysModule(Python3.Hosting.Python.GetSysModule(_engine));
         }
 
-        public SysModule Sys { get; private set; }
+        public SysModule Sys { get; }
 
         public void AddToPath(string dir)
         {
-            var paths = _engine.GetSearchPaths();
+            ICollection<string> paths = _engine.GetSearchPaths();
             paths.Add(dir);
             _engine.SetSearchPaths(paths);
         }
@@ -130,13 +131,11 @@ namespace IronPython.Hosting
 
         public string executable
         {
-            get { return _sys.GetVariable<string>("executable"); }
             set { _sys.SetVariable("executable", value); }
         }
 
         public string prefix
         {
-            get { return _sys.GetVariable<string>("prefix"); }
             set { _sys.SetVariable("prefix", value); }
         }
 
