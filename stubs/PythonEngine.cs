@@ -51,11 +51,16 @@ namespace IronPython.Hosting
         }
 
         /// <summary>
-        /// Runs interactive code, so a bare expression prints its value.
+        /// Runs interactive code, so a bare expression prints its value. Empty code (blank or a
+        /// comment alone) runs nothing, as in IronPython 1.
         /// </summary>
         public void ExecuteToConsole(string text)
         {
-            Source(text, SourceCodeKind.InteractiveCode).Execute(_scope);
+            ScriptSource source = Source(text, SourceCodeKind.InteractiveCode);
+            if (source.GetCodeProperties() != ScriptCodeParseResult.Empty)
+            {
+                source.Execute(_scope);
+            }
         }
 
         public void Execute(string text)

@@ -33,6 +33,17 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void AnEmptyLineGivesOnlyANewPrompt()
+        {
+            using (HostedTextBox box = new HostedTextBox())
+            {
+                box.Type("\r");
+
+                Assert.Equal(">>> ", box.Output.TrimStart());
+            }
+        }
+
+        [Fact]
         public void ReportsAnErrorByItsMessage()
         {
             using (HostedTextBox box = new HostedTextBox())
