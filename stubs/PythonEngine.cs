@@ -22,6 +22,9 @@ namespace IronPython.Hosting
         public PythonEngine()
         {
             _scope = _engine.CreateScope();
+            // An engine's first import of clr does not take effect in its scope; it is spent here in
+            // a scope of its own, so the first import clr at the prompt works.
+            Source("import clr", SourceCodeKind.Statements).Execute(_engine.CreateScope());
             Sys = new SysModule(Python3.Hosting.Python.GetSysModule(_engine));
         }
 

@@ -44,6 +44,19 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void ImportClrShowsDotNetMembersOfAStringTheFirstTime()
+        {
+            using (HostedTextBox box = new HostedTextBox())
+            {
+                box.Type("'abc'.Substring(1)\r");
+                Assert.Contains("'str' object has no attribute 'Substring'", box.Output);
+
+                box.Type("import clr\r'abc'.Substring(1)\r");
+                Assert.Contains("'bc'", box.Output);
+            }
+        }
+
+        [Fact]
         public void ReportsAnErrorByItsMessage()
         {
             using (HostedTextBox box = new HostedTextBox())
