@@ -160,9 +160,9 @@ namespace Editor
                         break;
                     }
 
-                    // Built-in functions carry no member list to follow, so the walk stops as a
-                    // failure.
-                    if (obj.GetType() == typeof(IronPython.Runtime.Calls.BuiltinFunction))
+                    // None and built-in functions carry no member list to follow, so the walk
+                    // stops as a failure.
+                    if (obj == null || obj.GetType() == typeof(IronPython.Runtime.Calls.BuiltinFunction))
                     {
                         r = false;
                         break;

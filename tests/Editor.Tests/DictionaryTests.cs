@@ -12,7 +12,7 @@ namespace Editor.Tests
         public DictionaryTests()
         {
             PythonEngine engine = new PythonEngine();
-            engine.Execute("s = 'abc'\nimport System\nimport sys");
+            engine.Execute("s = 'abc'\nimport System\nimport sys\nn = None");
             _dictionary = new IronPythonDefaultDictionary(engine);
         }
 
@@ -49,6 +49,7 @@ namespace Editor.Tests
         {
             Assert.Empty(_dictionary.GetChild(new[] { "len" }));
             Assert.Empty(_dictionary.GetChild(new[] { "nothing" }));
+            Assert.Empty(_dictionary.GetChild(new[] { "n" }));
             Assert.Empty(_dictionary.GetChild(new[] { "s", "Nothing" }));
             Assert.Equal("", _dictionary.GetHelp(new[] { "nothing", "x" }));
         }
