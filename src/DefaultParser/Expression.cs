@@ -44,7 +44,9 @@ namespace Editor.DefaultParser
                 simpleText = regex.Replace(simpleText, match =>
                     string.Format("{0}{1}{2}", "{", new String('p', match.Length - 2), "}"));
             }
-            regex = new Regex("\\[[^\\)]+\\]");
+            // Indexes collapse from the inside out in the same way, each mask ending at its own
+            // closing bracket. Example: "a[0].b[1]" becomes "a@P@.b@P@".
+            regex = new Regex("\\[[^\\[\\]]+\\]");
             while (regex.IsMatch(simpleText))
             {
                 simpleText = regex.Replace(simpleText, match =>

@@ -34,6 +34,7 @@ namespace Editor.Tests
             Expression index = Expression.Parse("a[0].b");
             Assert.Equal(new[] { "a[0]", "b" }, Tokens(index));
             Assert.IsType<ClassArray>(index[0]);
+            Assert.Equal(new[] { "a[0]", "b[1]", "c" }, Tokens(Expression.Parse("a[0].b[1].c")));
 
             Expression literal = Expression.Parse("'a.b'.up");
             Assert.Equal(new[] { "'a.b'", "up" }, Tokens(literal));
