@@ -474,8 +474,8 @@ namespace Editor
             // The reader below decodes with Encoding.Default, so the engine must write in the same
             // encoding.
             _engine.Sys.DefaultEncoding = System.Text.Encoding.Default;
-            // Output stays redirected to this buffer after the call; the console re-targets its
-            // own stream before each run.
+            // Output goes back where it was once help() has run, or failed.
+            object stdout = _engine.Sys.stdout;
             _engine.SetStandardOutput(stream);
 
             try
@@ -485,6 +485,10 @@ namespace Editor
             catch
             {
                 return "";
+            }
+            finally
+            {
+                _engine.Sys.stdout = stdout;
             }
             // The buffer is read from the start because writing left the position at its end.
             stream.Position = 0;

@@ -141,6 +141,7 @@ namespace Editor
             // The encoding must match the Encoding.Default reader below, or non-ASCII help text is
             // decoded wrongly.
             _engine.Sys.DefaultEncoding = System.Text.Encoding.Default;
+            object stdout = _engine.Sys.stdout;
             _engine.SetStandardOutput(stream);
 
             try
@@ -150,6 +151,10 @@ namespace Editor
             catch
             {
                 return "";
+            }
+            finally
+            {
+                _engine.Sys.stdout = stdout;
             }
             // Rewinds the buffer, since writing left the position at its end.
             stream.Position = 0;

@@ -25,7 +25,7 @@ namespace IronPython.Hosting
             // An engine's first import of clr does not take effect in its scope; it is spent here in
             // a scope of its own, so the first import clr at the prompt works.
             Source("import clr", SourceCodeKind.Statements).Execute(_engine.CreateScope());
-            Sys = new SysModule(Python3.Hosting.Python.GetSysModule(_engine));
+            Sys = new SysModule(Python3.Hosting.Python.GetSysModule(_engine), _engine.Runtime.IO);
         }
 
         public SysModule Sys { get; }
@@ -131,10 +131,21 @@ namespace IronPython.Hosting
     public class SysModule
     {
         readonly ScriptScope _sys;
+        readonly ScriptIO _io;
 
-        internal SysModule(ScriptScope sys)
+        internal SysModule(ScriptScope sys, ScriptIO io)
         {
             _sys = sys;
+            _io = io;
+        }
+
+        /// <summary>
+        /// Where the engine prints: the stream that SetStandardOutput last gave it.
+        /// </summary>
+        public object stdout
+        {
+            get { return _io.OutputStream; }
+            set { _io.SetOutput((Stream)value, DefaultEncoding); }
         }
 
         public string executable

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using IronPython.Hosting;
@@ -110,9 +111,15 @@ namespace Editor.Tests
             Assert.Contains("upper", ope.PickUpList);
             Assert.Contains("__len__", ope.PickUpList);
 
+            MemoryStream output = new MemoryStream();
+            engine.SetStandardOutput(output);
             ope.ChangeText("s.upper", Keys.None, 7);
             ope.StartHelp();
             Assert.Contains("upper(self: str) -> str", ope.HelpText);
+            ope.ChangeText("nothing", Keys.None, 7);
+            ope.StartHelp();
+            engine.Execute("print('after help')");
+            Assert.Contains("after help", System.Text.Encoding.Default.GetString(output.ToArray()));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using IronPython.Hosting;
 using Xunit;
@@ -7,13 +8,13 @@ namespace Editor.Tests
 {
     public class DictionaryTests
     {
+        readonly PythonEngine _engine = new PythonEngine();
         readonly IronPythonDefaultDictionary _dictionary;
 
         public DictionaryTests()
         {
-            PythonEngine engine = new PythonEngine();
-            engine.Execute("s = 'abc'\nimport System\nimport sys\nn = None");
-            _dictionary = new IronPythonDefaultDictionary(engine);
+            _engine.Execute("s = 'abc'\nimport System\nimport sys\nn = None");
+            _dictionary = new IronPythonDefaultDictionary(_engine);
         }
 
         [Fact]
@@ -63,7 +64,12 @@ namespace Editor.Tests
             Assert.Contains("String Substring(Int32 startIndex, Int32 length)", substring);
 
             Assert.Equal("[R] Int32 Length", _dictionary.GetHelp(new[] { "s", "Length" }).Trim());
+            MemoryStream output = new MemoryStream();
+            _engine.SetStandardOutput(output);
             Assert.Contains("len(", _dictionary.GetHelp(new[] { "len" }));
+            Assert.Equal("", _dictionary.GetHelp(new[] { "nothing" }));
+            _engine.Execute("print('after help')");
+            Assert.Contains("after help", System.Text.Encoding.Default.GetString(output.ToArray()));
         }
     }
 }
