@@ -317,8 +317,8 @@ namespace Editor.SimpleParser
         #endregion
 
         /// <summary>
-        /// Start is advanced past every block, including the one holding the token, after the token
-        /// offset is added.
+        /// Start and End are the token's offsets in the whole sentence: the start of the block
+        /// holding it plus the token's offsets in that block.
         /// </summary>
         internal TextRange GetTokenRange(PyWord pyToken)
         {
@@ -335,6 +335,7 @@ namespace Editor.SimpleParser
                     TextRange lexRange = cls.GetTokenRange(pyToken);
                     end = index + lexRange.End;
                     index += lexRange.Start;
+                    break;
                 }
                 index += lex.TextCount;
             }

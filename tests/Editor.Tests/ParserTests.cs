@@ -46,6 +46,15 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void SimpleParserGivesTheWordRangeInTheWholeText()
+        {
+            IParseResult_old sentence = new SimpleParser.PySentence(null).Parse("ab cd");
+            TextRange range = sentence.GetWordRange(4);
+            Assert.Equal(3, range.Start);
+            Assert.Equal(5, range.End);
+        }
+
+        [Fact]
         public void ListShowsForANameButNotForBlanksOrInsideAString()
         {
             Assert.True(Parse("t = x").IsShowIntelisence());
