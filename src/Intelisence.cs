@@ -59,7 +59,8 @@ namespace Editor
             }
         }
         /// <summary>
-        /// Always lists the global names first. If dir(edit) cannot be evaluated, only those names
+        /// Always lists the global names first, then those of dir(edit), or of dir() on the text
+        /// before the last dot of a dotted edit. If that cannot be evaluated, only the globals
         /// remain.
         /// </summary>
         private void UpdateList(string edit)
@@ -73,7 +74,8 @@ namespace Editor
 
             try
             {
-            result = _engine.Evaluate(string.Format("dir({0})", edit));
+            int dot = edit.LastIndexOf('.');
+            result = _engine.Evaluate(string.Format("dir({0})", dot < 0 ? edit : edit.Substring(0, dot)));
             }
             catch
             {

@@ -97,6 +97,9 @@ namespace Editor.Tests
                 Assert.Contains("s", items);
                 Assert.Contains("path", items);
                 Assert.Equal("sys", list.GetSelectedString());
+
+                list.SetEditText("sys.pa");
+                Assert.Contains("path", list.Controls.OfType<ListBox>().Single().Items.Cast<string>());
             }
         }
 
