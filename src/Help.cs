@@ -32,6 +32,7 @@ namespace Editor {
             }
             e.Graphics.DrawString(_text
                 , font, Brushes.Black, 0, 0);
+            font.Dispose();
         }
 
         /// <summary>
