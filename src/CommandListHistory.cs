@@ -76,7 +76,7 @@ namespace Editor
 
         internal bool IsEnd()
         {
-            return _position >= _history.Count;
+            return _position >= _history.Count - 1;
         }
         internal bool IsBegin()
         {
