@@ -39,7 +39,7 @@ namespace IronPython.Hosting
 
         public void SetStandardOutput(Stream stream)
         {
-            _engine.Runtime.IO.SetOutput(stream, Sys.DefaultEncoding);
+            Sys.stdout = stream;
         }
 
         /// <summary>
