@@ -97,7 +97,7 @@ namespace Editor
             }
         }
 
-        StringBuilder _commadLine = new StringBuilder();
+        StringBuilder _commandLine = new StringBuilder();
 
         /// <summary>
         /// Setup runs on first focus, not in the constructor, because the owning form is only
@@ -263,9 +263,9 @@ namespace Editor
                     _history.Add(commandText);
                     _iterator = _history.GetEndIterator();
                 
-                    // Lines build up in _commadLine so a multi-line block runs as one unit once it
+                    // Lines build up in _commandLine so a multi-line block runs as one unit once it
                     // is complete.
-                    _commadLine.Append(commandText + "\n");
+                    _commandLine.Append(commandText + "\n");
 
                     bool isValid;
 
@@ -273,7 +273,7 @@ namespace Editor
                     {
                         // The second argument is false on an empty line, which lets an empty line
                         // close an open block.
-                        isValid = _engine.ParseInteractiveInput(_commadLine.ToString(), commandText.Length != 0);
+                        isValid = _engine.ParseInteractiveInput(_commandLine.ToString(), commandText.Length != 0);
                     }
                     catch
                     {
@@ -292,7 +292,7 @@ namespace Editor
                     }
                     else
                     {
-                        string testName = "";
+                        string errorMessage = "";
                         AppendResult(commandText + "\r\n");
 
                         try
@@ -302,22 +302,22 @@ namespace Editor
                             ms.Position = 0;
                             _engine.SetStandardOutput(ms);
 
-                            _engine.ExecuteToConsole(_commadLine.ToString());
+                            _engine.ExecuteToConsole(_commandLine.ToString());
                         }
                         catch (Exception ex)
                         {
-                            if (testName == "")
+                            if (errorMessage == "")
                             {
-                                testName = ex.Message;
+                                errorMessage = ex.Message;
                             }
                         }
-                        // testName holds the exception message, or stays "" when the run
+                        // errorMessage holds the exception message, or stays "" when the run
                         // succeeded.
-                        AppendResult(testName + "\r\n");
+                        AppendResult(errorMessage + "\r\n");
 
                         
                         // Clearing the buffer starts a new block for the next prompt.
-                        _commadLine.Length = 0;
+                        _commandLine.Length = 0;
                         this.Text = "";
 
                         AppendResult(">>> ");
