@@ -373,11 +373,11 @@ namespace Editor
             {
                 // While the list is visible, paging and arrow keys move the list instead of the
                 // caret; Up and Down are marked handled.
-                if(_lastKey == Keys.Next)
+                if(_lastKey == Keys.PageDown)
                 {
                     _intelisence.ScrollTo(10);
                 }
-                else if(_lastKey == Keys.Prior)
+                else if(_lastKey == Keys.PageUp)
                 {
                     _intelisence.ScrollTo(-10);
                 }

@@ -31,12 +31,12 @@ namespace Editor.Tests
                 Assert.Equal(at + 1, box.List.SelectedIndex);
                 box.Press(Keys.Up);
                 Assert.Equal(at, box.List.SelectedIndex);
-                box.Press(Keys.Next);
+                box.Press(Keys.PageDown);
                 Assert.Equal(Math.Min(at + 10, box.List.Items.Count - 1), box.List.SelectedIndex);
-                box.Press(Keys.Prior);
-                box.Press(Keys.Prior);
-                box.Press(Keys.Prior);
-                box.Press(Keys.Prior);
+                box.Press(Keys.PageUp);
+                box.Press(Keys.PageUp);
+                box.Press(Keys.PageUp);
+                box.Press(Keys.PageUp);
                 Assert.Equal(0, box.List.SelectedIndex);
 
                 box.Text = "";
