@@ -31,13 +31,13 @@ namespace Editor.SimpleParser
             }
             // The first character decides whether the opening block is a word run or a separator
             // run; the loop emits a block only when the kind flips.
-            bool before = IsSparate(text[0]);
+            bool before = IsSeparator(text[0]);
             int startIndex = 0;
             string subString = "";
 
             for (int i = 0; i < text.Length; i++)
             {
-                if (IsSparate(text[i]))
+                if (IsSeparator(text[i]))
                 {
                     //パススルー対象
                     if (before == false)
@@ -63,7 +63,7 @@ namespace Editor.SimpleParser
                         result._list.Add(spc);
                     }
                 }
-                before = IsSparate(text[i]);
+                before = IsSeparator(text[i]);
             }
             // Flush the final run: a trailing word run becomes a PyClass, but a trailing separator
             // run becomes a PyOperator, not a PySpace.
@@ -102,7 +102,7 @@ namespace Editor.SimpleParser
         /// </summary>
         /// <param name="ch"></param>
         /// <returns></returns>
-        internal static bool IsSparate(char ch)
+        internal static bool IsSeparator(char ch)
         {
             // Period and square brackets count as word characters, so "a.b[0]" stays one PyClass
             // block.
