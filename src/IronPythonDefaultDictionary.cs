@@ -296,14 +296,14 @@ namespace Editor
         /// Keywords are added and the list sorted only for the global scope, so member lists keep
         /// dir() order.
         /// </summary>
-        private string[] CreateArray(MatchCollection matches, bool isAddReservedAdd)
+        private string[] CreateArray(MatchCollection matches, bool isAddReservedWords)
         {
             List<string> list = new List<string>();
             for (int i = 0; i < matches.Count; i++)
             {
                 list.Add(matches[i].Groups[1].Value);
             }
-            if (!isAddReservedAdd)
+            if (!isAddReservedWords)
             {
                 return list.ToArray();
             }
@@ -346,7 +346,7 @@ namespace Editor
             {
                 return "";
             }
-            Type dotnetType;
+            Type dotNetType;
             bool isInstance;
 
             // The parent path drops the last token; for a single token it is empty, so
@@ -354,13 +354,13 @@ namespace Editor
             string[] parentTokenList = new string[tokenList.Length - 1];
             Array.Copy(tokenList, 0, parentTokenList, 0, tokenList.Length - 1);
 
-            bool r = GetReturnType(parentTokenList, out dotnetType, out isInstance);
+            bool r = GetReturnType(parentTokenList, out dotNetType, out isInstance);
             if (!r)
             {
                 return "";
             }
 
-            if (dotnetType == null)
+            if (dotNetType == null)
             {
                 return GetPythonHelp(CreateFullText(tokenList, 0, tokenList.Length));
 
@@ -368,7 +368,7 @@ namespace Editor
 
             BindingFlags bindingFlags = GetBindingFlags(isInstance);
 
-            List<MemberInfo> memberInfoList = GetMembersInfoList(dotnetType, bindingFlags);
+            List<MemberInfo> memberInfoList = GetMembersInfoList(dotNetType, bindingFlags);
 
 
             string methodName = tokenList[tokenList.Length - 1];

@@ -96,7 +96,7 @@ namespace Editor
         /// Keywords are appended and the whole list sorted only when the global scope was queried;
         /// otherwise dir() order is kept.
         /// </summary>
-        private string[] CreateArray(MatchCollection matches, bool isAddReservedAdd)
+        private string[] CreateArray(MatchCollection matches, bool isAddReservedWords)
         {
             List<string> list = new List<string>();
             for (int i = 0; i < matches.Count; i++)
@@ -104,7 +104,7 @@ namespace Editor
 
                 list.Add(matches[i].Groups[1].Value);
             }
-            if (!isAddReservedAdd)
+            if (!isAddReservedWords)
             {
                 return list.ToArray();
             }
