@@ -67,33 +67,33 @@ namespace Editor.DefaultParser
             }
 
             Expression expression = new Expression();
-            string match2= simpleText.Substring(start);
+            string expressionText = simpleText.Substring(start);
             // Split always yields at least one element, so the expression is never empty. A
             // trailing dot yields an empty last segment.
-            string[] matches = match2.Split('.');
-            int start2 = start;
-            foreach (string s in matches)
+            string[] segments = expressionText.Split('.');
+            int segmentStart = start;
+            foreach (string s in segments)
             {
                 ILexical l;
                 if (s.IndexOf("@P") >= 0)
                 {
-                    l=ClassArray.Parse(text.Substring(start2, s.Length));
+                    l=ClassArray.Parse(text.Substring(segmentStart, s.Length));
                 }
                 else if (s.IndexOf("{") >= 0)
                 {
-                    l=Method.Parse(text.Substring(start2, s.Length));
+                    l=Method.Parse(text.Substring(segmentStart, s.Length));
                 }
                 else if (s.IndexOf("@T") >= 0|| s.IndexOf("@t") >= 0)
                 {
-                    l = TextToken.Parse(text.Substring(start2, s.Length));
+                    l = TextToken.Parse(text.Substring(segmentStart, s.Length));
                 }
                 else
                 {
-                    l = Class.Parse(text.Substring(start2, s.Length));
+                    l = Class.Parse(text.Substring(segmentStart, s.Length));
                 }
                 expression._list.Add(l);
                 // The + 1 steps over the dot that Split removed.
-                start2 += l.Length + 1;
+                segmentStart += l.Length + 1;
             }
             return  expression;
         }
