@@ -117,13 +117,13 @@ namespace Editor.SimpleParser
         {
             get
             {
-                int _count = 0;
+                int count = 0;
                 foreach (IPyLexical al in _list)
                 {
-                    _count += al.TextCount;
+                    count += al.TextCount;
                 }
 
-                return _count;
+                return count;
             }
         }
 
@@ -132,13 +132,13 @@ namespace Editor.SimpleParser
         /// </summary>
         internal PyClass ShallowCopy()
         {
-            PyClass _class = new PyClass();
+            PyClass copy = new PyClass();
             foreach (IPyLexical al in this._list)
             {
-                _class._list.Add(al);
+                copy._list.Add(al);
             }
 
-            return _class;
+            return copy;
         }
 
         /// <summary>
@@ -147,21 +147,21 @@ namespace Editor.SimpleParser
         /// </summary>
         internal PyClass RemoveAfterAt(int tokenIndex)
         {
-            PyClass style = this.ShallowCopy();
-            for (int i = style._list.Count - 1; i >= 0; i--)
+            PyClass copy = this.ShallowCopy();
+            for (int i = copy._list.Count - 1; i >= 0; i--)
             {
-                if (style.TextCount < tokenIndex)
+                if (copy.TextCount < tokenIndex)
                 {
                     break;
                 }
-                style._list.RemoveAt(i);
+                copy._list.RemoveAt(i);
             }
-            if (style.Count != 0 && !(style[style.Count - 1] is PyWord))
+            if (copy.Count != 0 && !(copy[copy.Count - 1] is PyWord))
             {
-                style._list.RemoveAt(style.Count - 1);
+                copy._list.RemoveAt(copy.Count - 1);
             }
 
-            return style;
+            return copy;
         }
 
         /// <summary>
