@@ -66,7 +66,7 @@ namespace Editor
         private void UpdateList(string edit)
         {
             listBox1.Items.Clear();
-            object result = _engine.Evaluate(string.Format("dir()", edit));
+            object result = _engine.Evaluate("dir()");
 
             string s = result.ToString();
             MatchCollection m = _regex.Matches(s);
