@@ -23,7 +23,7 @@ namespace Editor
         {
             public uint x;
             public uint y;
-            public PointAPI(uint p1, uint p2) { x = p1; y = p2; }
+            public PointAPI(uint x, uint y) { this.x = x; this.y = y; }
         }
 
 
