@@ -324,9 +324,7 @@ namespace Editor
         private static string GetMethodName(string token)
         {
             Regex reg = new Regex(@"^(?<name>[^\(\)]+)\(");
-            Match m = reg.Match(token);
-            string name = m.Groups["name"].Value;
-            return name;
+            return reg.Match(token).Groups["name"].Value;
         }
 
         private static bool IsMethod(string token)

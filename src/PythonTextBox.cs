@@ -159,8 +159,7 @@ namespace Editor
                 return null;
             }
 
-            Form form = SearchOwner(cont.Parent);
-            return form;
+            return SearchOwner(cont.Parent);
         }
 
         private void _ope_ChangeHelpVisible(object sender, EventArgs e)

@@ -14,8 +14,7 @@ namespace Editor.DefaultParser
 
         public IParseResult Parse(string text,int index)
         {
-            ParseResult result=new ParseResult(_dictionary, Sentence.Parse(text, index));
-            return result;
+            return new ParseResult(_dictionary, Sentence.Parse(text, index));
         }
 
     }

@@ -23,9 +23,7 @@ namespace Editor.SimpleParser
 
         internal static PyOperator Parse(string str)
         {
-            PyOperator pyOperator = new PyOperator(str);
-
-            return pyOperator;
+            return new PyOperator(str);
         }
 
         public int TextCount

@@ -217,8 +217,7 @@ namespace Editor.SimpleParser
             }
             // The class method takes an offset relative to the class's own start.
             int relIndex = index - GetStartIndex(parent);
-            PyClass result = parent.RemoveAfterAt(relIndex);
-            return result;
+            return parent.RemoveAfterAt(relIndex);
         }
 
         /// <summary>
