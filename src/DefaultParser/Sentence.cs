@@ -14,14 +14,12 @@ namespace Editor.DefaultParser
         internal static Sentence Parse(string text,int index)
         {
             Expression expression = DefaultParser.Expression.Parse(text.Substring(0, index));
-            Sentence sentence = new Sentence()
+            return new Sentence()
             {
                 _expression = expression,
                 _before = new TextToken(text.Substring(0, index - expression.Length)),
                 _after =new TextToken(text.Substring(index))
             };
-
-            return sentence;
         }
 
         internal TextToken Before
